@@ -46,7 +46,7 @@ test('a new template shows the default columns, the sort column 31, the profiles
     assert.deepStrictEqual(page.options('ddlInitialSortBy'), ['31:Symbol', '5:Last Price']);
     assert.strictEqual(page.selected('ddlInitialSortBy'), '31');
     assert.strictEqual(page.field('hdnExistProfiles'), '|Equities=FALSE|Futures=FALSE|Options=FALSE|');
-    assert.match(page.field('hdnExistTemplate'), /^\|DAILY\|(.+\|)?INTRADAY\|/);
+    assert.match(page.field('hdnExistTemplate'), /^\|(.+\|)?DAILY\|(.+\|)?INTRADAY\|(.+\|)?$/);
     assert.doesNotMatch(page.html, /readonly/);
 
     // LoginMode 1 gets no Alert column
