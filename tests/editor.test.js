@@ -98,3 +98,11 @@ test('a blank name or one with other characters than letters, digits, spaces and
     const page = await request(session, 'Template.aspx');
     assert.ok(!page.field('hdnExistTemplate').includes('BAD-NAME'));
 });
+
+test('opening the editor with no user signed in logs the control, the method and the stack trace', async () => {
+    const log = require('node:path').join(__dirname, '../src/App_Data/error.log'), fs = require('node:fs');
+    const before = fs.existsSync(log) ? fs.statSync(log).size : 0;
+    await request({}, 'Template.aspx?user=NOBODY');
+    const lines = fs.readFileSync(log, 'utf8').slice(before);
+    assert.match(lines, /TemplateUC\.ascx PopulateTemplateDetails: NullReferenceException: .*\n\s+at TemplateUC\.PopulateTemplateDetails/);
+});
