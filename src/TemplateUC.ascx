@@ -62,7 +62,7 @@
             (assign ? lstAssigned : lstUnassigned).appendChild(option);
             i--;
             if (assign) ddlSort.add(new Option(option.text, option.value));
-            for (var j = ddlSort.options.length - 1; !assign && j >= 0; j--) {
+            else for (var j = ddlSort.options.length - 1; j >= 0; j--) {
                 if (ddlSort.options[j].value == option.value) ddlSort.remove(j);
             }
         }
