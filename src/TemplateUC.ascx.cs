@@ -300,12 +300,21 @@ public class TemplateUC : BaseUC
                             {
                                 if (ConfigManager.CONST_NEWS_ALLOWED == "ON")
                                 {
-                                    ddlInitialSortBy.Items.Add(lstItem);
+                                    ddlInitialSortBy.Items.Add(new ListItem(lstItem.Text, lstItem.Value));
+                                }
+                            }
+
+                            //Populate List if ConfigManager.CONST_ALERT_ALLOWED =="ON" & if LoginMode==2
+                            else if (lstItem.Value == "1003")
+                            {
+                                if (SessionManager.GetLoggedinUser.LoginMode == 2 && ConfigManager.CONST_ALERT_ALLOWED == "ON")
+                                {
+                                    ddlInitialSortBy.Items.Add(new ListItem(lstItem.Text, lstItem.Value));
                                 }
                             }
                             else
                             {
-                                ddlInitialSortBy.Items.Add(lstItem);
+                                ddlInitialSortBy.Items.Add(new ListItem(lstItem.Text, lstItem.Value));
                             }
 
                         }
