@@ -131,7 +131,7 @@ public class TemplateUC : BaseUC
             //Fetch Template Details
             objTemplate = new Template(objUser.UserInfo.OCProfileDBConString, objUser.UserCode, 3, strSessionTemplate);
             txtTemplateName.Text = strSessionTemplate; //Template name
-            if (objTemplate.IsDefault == true)
+            if (objTemplate.IsDefault)
             {
                 chkDefault.Checked = true;
             }
@@ -144,7 +144,7 @@ public class TemplateUC : BaseUC
             PopulateTemplateListbox(objTemplate.CompleteColumnList, objTemplate.AssignedColumns, objTemplate.AssignedColumnNames);
 
             //Fetch the Sort/defult Column Id
-            if (objTemplate.SortColumnId.ToString().Trim().Length != 0)
+            if (objTemplate.SortColumnId.Trim().Length != 0)
             {
                 // Setting a SelectedValue that is not in the drop-down throws, so this must run
                 // after PopulateTemplateListbox has filled ddlInitialSortBy.
@@ -208,8 +208,8 @@ public class TemplateUC : BaseUC
                 ListItem lstDCItem = null;
 
                 hdnDefaultCols.Value = string.Empty;
-                Collection<string> arrAssignedColumnIDs = CommonMethods.ConvertToList(strAssignedColumnIDs, Convert.ToChar("|"));
-                Collection<string> arrAssignedColumnNames = CommonMethods.ConvertToList(strAssignedColumnNames, Convert.ToChar("|"));
+                Collection<string> arrAssignedColumnIDs = CommonMethods.ConvertToList(strAssignedColumnIDs, '|');
+                Collection<string> arrAssignedColumnNames = CommonMethods.ConvertToList(strAssignedColumnNames, '|');
 
                 // If either split list is null, no list is filled and hdnDefaultCols stays empty,
                 // without the leading "|".
@@ -267,8 +267,8 @@ public class TemplateUC : BaseUC
                         // Names and ids are paired by position, so the two "|" lists from the
                         // template must have the same order and length, or the indexer goes out of
                         // range.
-                        lstItem.Text = arrAssignedColumnNames[i].ToString();
-                        lstItem.Value = arrAssignedColumnIDs[i].ToString();
+                        lstItem.Text = arrAssignedColumnNames[i];
+                        lstItem.Value = arrAssignedColumnIDs[i];
 
                         //Populate List if ConfigManager.CONST_NEWS_ALLOWED=="ON"
                         if (lstItem.Value == "40")
@@ -293,7 +293,7 @@ public class TemplateUC : BaseUC
                         }
 
                         //Fill the non-default Columns in the Initial Sorting Columns Drop Down List         
-                        if (!arrAssignedColumnNames[i].ToString().StartsWith("** "))
+                        if (!arrAssignedColumnNames[i].StartsWith("** "))
                         {
                             //Populate List if ConfigManager.CONST_NEWS_ALLOWED=="ON"
                             if (lstItem.Value == "40")
@@ -320,7 +320,7 @@ public class TemplateUC : BaseUC
                         }
 
                         //If the Column Name is default, ADD it to the Initial Sort Column List without the '**' sign               
-                        if (arrAssignedColumnNames[i].ToString().StartsWith("** "))
+                        if (arrAssignedColumnNames[i].StartsWith("** "))
                         {
                             lstDCItem = new ListItem();
                             // Drops the three-character "** " prefix so the sort drop-down shows
@@ -368,7 +368,7 @@ public class TemplateUC : BaseUC
                 }
 
                 //Split all Assigned profiles by '|' and add it to the GENERIC LIST ARRAY    
-                Collection<string> arrAssignedProfiles = CommonMethods.ConvertToList(strAssignedProfiles, Convert.ToChar("|"));
+                Collection<string> arrAssignedProfiles = CommonMethods.ConvertToList(strAssignedProfiles, '|');
                 ListItem lstItem;
 
                 foreach (string strProfileName in arrAllProfiles)
@@ -390,7 +390,7 @@ public class TemplateUC : BaseUC
                     chklstProfiles.Items.Add(lstItem);
                     // Records each profile's starting check state as NAME=TRUE or NAME=FALSE; the
                     // value is appended to, never reset, so it assumes this runs once per request.
-                    hdnExistProfiles.Value = hdnExistProfiles.Value + strProfileName + "=" + lstItem.Selected.ToString().Trim().ToUpper() + "|";
+                    hdnExistProfiles.Value = hdnExistProfiles.Value + strProfileName + "=" + lstItem.Selected.ToString().ToUpper() + "|";
                 }
 
                 // Gives the form "|NAME=TRUE|NAME2=FALSE|" and is saved as-is as the assigned
@@ -405,13 +405,13 @@ public class TemplateUC : BaseUC
                     // Ceiling division: profiles over the per-column maximum spread across enough
                     // columns, e.g. 25 profiles with 10 per column gives 25 / 10 = 2, remainder 5,
                     // so 3 columns.
-                    if (Convert.ToInt32(arrAllProfiles.Count % ConfigManager.MAX_PROFILE_PERCOLUMN).Equals(0))
+                    if (arrAllProfiles.Count % ConfigManager.MAX_PROFILE_PERCOLUMN == 0)
                     {
-                        iRepeatColumnNo = Convert.ToInt32(arrAllProfiles.Count / ConfigManager.MAX_PROFILE_PERCOLUMN);
+                        iRepeatColumnNo = arrAllProfiles.Count / ConfigManager.MAX_PROFILE_PERCOLUMN;
                     }
                     else
                     {
-                        iRepeatColumnNo = Convert.ToInt32(arrAllProfiles.Count / ConfigManager.MAX_PROFILE_PERCOLUMN) + 1;
+                        iRepeatColumnNo = arrAllProfiles.Count / ConfigManager.MAX_PROFILE_PERCOLUMN + 1;
                     }
                 }
                 //If the number of Columns repeation is more than 4 then repeate it to 4, as the page will be messed up
@@ -447,10 +447,10 @@ public class TemplateUC : BaseUC
             // A new Template is built from form values alone; the column, sort and profile values
             // are read from hidden fields that client script keeps up to date.
             objTemplate = new Template();
-            objTemplate.UserCode = SessionManager.GetLoggedinUser.UserCode.ToString().Trim();
+            objTemplate.UserCode = SessionManager.GetLoggedinUser.UserCode.Trim();
             objTemplate.ColumnProfileID = 3;
             // Names are saved upper-cased; this is the same for new and edited templates.
-            objTemplate.TemplateName = txtTemplateName.Text.ToString().Trim().ToUpper();
+            objTemplate.TemplateName = txtTemplateName.Text.Trim().ToUpper();
             if (chkDefault.Checked)
             {
                 objTemplate.IsDefault = true;
@@ -460,11 +460,11 @@ public class TemplateUC : BaseUC
                 objTemplate.IsDefault = false;
             }
             //Assigned Column IDs
-            objTemplate.AssignedColumns = hdnCustomCols.Value.ToString().Trim();
+            objTemplate.AssignedColumns = hdnCustomCols.Value.Trim();
             //Initial Sort Column
-            objTemplate.SortColumnId = hdnSortColumn.Value.ToString().Trim();
+            objTemplate.SortColumnId = hdnSortColumn.Value.Trim();
             //Assigned Profiles
-            objTemplate.AssignedProfiles = hdnExistProfiles.Value.ToString().Trim();
+            objTemplate.AssignedProfiles = hdnExistProfiles.Value.Trim();
 
             User objUser = SessionManager.GetLoggedinUser;
             // The template list is reloaded even when the save reports false, so the session list
