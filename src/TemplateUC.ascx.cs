@@ -181,12 +181,9 @@ public class TemplateUC : BaseUC
             if (ConfigManager.CONST_NEWS_ALLOWED == "OFF")
             {
                 DataView objView = dtTemplateColumns.DefaultView;
-                string strFindExp = string.Empty;
-                strFindExp = "sColumnId not in ('40')"; // dynamic filter
-                // RowFilter is set on the table's DefaultView, so the alert filter below, which
-                // takes DefaultView of the new table returned by ToTable, replaces rather than
-                // adds to this one.
-                objView.RowFilter = strFindExp;
+                // ToTable copies only the rows that the filter lets through, so the alert filter
+                // below works on this result and both filters apply.
+                objView.RowFilter = "sColumnId not in ('40')";
                 dtTemplateColumns = objView.ToTable();
             }
 
@@ -194,9 +191,7 @@ public class TemplateUC : BaseUC
             if (ConfigManager.CONST_ALERT_ALLOWED == "OFF" || SessionManager.GetLoggedinUser.LoginMode == 1)
             {
                 DataView objView = dtTemplateColumns.DefaultView;
-                string strFindExp = string.Empty;
-                strFindExp = "sColumnId not in ('1003')"; // dynamic filter
-                objView.RowFilter = strFindExp;
+                objView.RowFilter = "sColumnId not in ('1003')";
                 dtTemplateColumns = objView.ToTable();
             }
 
